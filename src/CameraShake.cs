@@ -1,0 +1,10 @@
+using Cinemachine;
+using UnityEngine;
+
+/// <summary>
+/// This component has no members, so adding it does nothing.
+/// </summary>
+public class CameraShake : MonoBehaviour
+{
+    
+}
