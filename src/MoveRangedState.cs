@@ -19,19 +19,19 @@ public class MoveRangedState : EnemyState
 
     public override void OnUpdate()
     {
-        // Checked before the new destination is set, so the first frame compares against the
-        // previous destination.
-        if (Vector2.Distance(enemy.transform.position, enemy.nav.destination) < 0.1f)
-        {
-            enemy.ChangeState(NextState());
-        }
-
         Vector3 dir = (enemy.player.position - enemy.transform.position).normalized;
         dir *= _distance;
 
         // Five units from a player at the origin, with _distance 3, the goal is 3 units out toward
         // the foe.
         enemy.nav.destination = enemy.player.position - dir;
+
+        // Checked after the new destination is set: with no path the destination reads as the
+        // foe's own position.
+        if (Vector2.Distance(enemy.transform.position, enemy.nav.destination) < 0.1f)
+        {
+            enemy.ChangeState(NextState());
+        }
     }
 
     public override EnemyState NextState()
