@@ -65,7 +65,6 @@ namespace UnityEngine
             NavMesh.Surface = null;
             Input.Reset();
             Time.Reset();
-            Camera.main = null;
             AudioListener.volume = 1f;
             QuitRequested = false;
             Active = new SceneData { buildIndex = -1, name = "Untitled" };
@@ -353,7 +352,7 @@ namespace UnityEngine
         {
             var source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
-            var copy = CopyTree(source, map, parent == null ? Active : null);
+            var copy = CopyTree(source, map, parent == null ? SceneForNew : null);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
             {
                 CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);

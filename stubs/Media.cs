@@ -2,6 +2,7 @@
 // and triggers go to the event log, animation events are timed calls by name, materials keep colours.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -143,8 +144,8 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
 
-        /// <summary>The camera tagged MainCamera; the host sets it.</summary>
-        public static Camera main { get; set; }
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main => FindObjectsOfType<Camera>(false).FirstOrDefault(c => c.CompareTag("MainCamera"));
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
