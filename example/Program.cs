@@ -145,7 +145,8 @@ public static class Program
         var player = Player.PlayerTrans;
         Console.WriteLine($"scene {scene.buildIndex} {scene.name} | level {GameManager.Level} | coins {GameManager.Coins:0.#} | hp {GameManager.Hp}/{GameManager.MaxHp}" +
                           $" | shields {GameManager.Shields} | control {GameManager.CanControl} | time scale {Time.timeScale}");
-        Console.WriteLine("player " + (player ? player.position.ToString() : "none"));
+        var timer = Object.FindObjectOfType<LevelTimeManager>()?.levelTimeSlider;
+        Console.WriteLine("player " + (player ? player.position.ToString() : "none") + (timer ? $" | timer {timer.value:0.0}/{timer.maxValue:0}" : ""));
         var foes = Object.FindObjectsOfType<Enemy>(false);
         Console.WriteLine($"foes {foes.Length}: " + string.Join(", ", foes.Select(f => $"{f.name.Replace("(Clone)", "")} {f.currentHP:0}hp {(Vector2)f.transform.position}")));
         var buildings = Object.FindObjectsOfType<Building>(false);
