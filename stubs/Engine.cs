@@ -67,6 +67,7 @@ namespace UnityEngine
             Time.Reset();
             AudioListener.volume = 1f;
             QuitRequested = false;
+            _fixedTime = 0;
             Active = new SceneData { buildIndex = -1, name = "Untitled" };
             Scenes.Add(Active);
         }
