@@ -308,6 +308,6 @@ namespace UnityEngine
         public static int Range(int min, int max) => min >= max ? min : _random.Next(min, max);
 
         /// <summary>Any value from min to max, both ends included.</summary>
-        public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
+        public static float Range(float min, float max) => min + _random.Next(0, 1 << 24) / (float)((1 << 24) - 1) * (max - min);
     }
 }

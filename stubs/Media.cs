@@ -145,7 +145,7 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
-        public static Camera main => FindObjectsOfType<Camera>(false).FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera main => FindObjectsOfType<Camera>(false).FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {

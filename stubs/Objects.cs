@@ -49,7 +49,6 @@ namespace UnityEngine
                 .Where(g => includeInactive || g.activeInHierarchy)
                 .SelectMany(g => g._components)
                 .OfType<T>()
-                .Where(c => includeInactive || !(c is Behaviour b) || b.enabled)
                 .ToArray();
     }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 using static TestWorld;
 
 /// <summary>The three foes, the bomber, foe death, spawning and the King.</summary>
@@ -102,6 +103,10 @@ public class FoeTests
     public void KingWalksUpAttacksSummonsARingAndLeavesAHoleOnDeath()
     {
         Level(7);
+        foreach (var tower in All<Building>())
+        {
+            Object.Destroy(tower.gameObject);
+        }
         var king = Find<King>();
         float startY = king.transform.position.y;
         Run(3f);
@@ -113,6 +118,10 @@ public class FoeTests
         var ring = All<CloseRangeEnemy>().Skip(before).ToArray();
         Assert.Equal(10, ring.Length);
         Assert.All(ring, foe => Assert.Equal(4f, Vector2.Distance(foe.transform.position, king.transform.position), 0));
+        float hp = king.currentHP;
+        Spawn(World.explosion, king.transform.position.x, king.transform.position.y);
+        Run(0.1f);
+        Assert.Equal(hp, king.currentHP);
         king.Hit(50, Vector3.zero);
         Engine.Step();
         Assert.Equal(king.currentHP, Find<BossHealthBar>().GetComponent<UnityEngine.UI.Slider>().value);
