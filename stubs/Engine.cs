@@ -83,6 +83,10 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() => Objects.ToArray().Where(g => g.Live);
 
+        /// <summary>The components of type T on every active object in a loaded scene.</summary>
+        internal static List<T> ActiveComponents<T>() =>
+            LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g._components.OfType<T>()).ToList();
+
         /// <summary>Runs frames for that many real seconds, or until Application.Quit.</summary>
         public static void Run(float seconds)
         {
@@ -150,10 +154,7 @@ namespace UnityEngine
         }
 
         static List<MonoBehaviour> Behaviours() =>
-            LiveObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g._components.OfType<MonoBehaviour>())
-                .Where(b => b.enabled && b._awoken && !b._destroyed)
-                .ToList();
+            ActiveComponents<MonoBehaviour>().Where(b => b.enabled && b._awoken && !b._destroyed).ToList();
 
         static void Each(List<MonoBehaviour> behaviours, string method)
         {

@@ -84,7 +84,7 @@ namespace UnityEngine.AI
 
         internal static void MoveAll(float dt)
         {
-            foreach (var agent in Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g._components.OfType<NavMeshAgent>()).Where(a => a.enabled).ToList())
+            foreach (var agent in Engine.ActiveComponents<NavMeshAgent>().Where(a => a.enabled))
             {
                 Vector3 position = agent.transform.position;
                 if (agent._hasPath)

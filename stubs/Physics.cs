@@ -149,14 +149,11 @@ namespace UnityEngine
         }
 
         static List<Collider2D> Colliders() =>
-            Engine.LiveObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g._components.OfType<Collider2D>())
-                .Where(c => c.enabled && !c._destroyed)
-                .ToList();
+            Engine.ActiveComponents<Collider2D>().Where(c => c.enabled && !c._destroyed).ToList();
 
         internal static void Simulate(float dt)
         {
-            foreach (var body in Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g._components.OfType<Rigidbody2D>()).ToList())
+            foreach (var body in Engine.ActiveComponents<Rigidbody2D>())
             {
                 body.Integrate(dt);
             }
