@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's navigation and the NavMeshPlus surface (not a path finder): the
-// walkable area is the rectangle the host gives the surface; agents walk straight to their goal.
+// walkable area is the rectangle the host gives the surface; agents walk straight to their goal and
+// keep their radii apart.
 using System;
 using System.Linq;
 using UnityEngine.AI;
@@ -82,20 +83,32 @@ namespace UnityEngine.AI
 
         public void ResetPath() => _hasPath = false;
 
+        /// <summary>Two agents' centres stay this far apart: each has the engine's default radius, 0.5.</summary>
+        const float Gap = 1f;
+
+        /// <summary>Walks each agent toward its goal; it stops rather than step into another agent's radius.</summary>
         internal static void MoveAll(float dt)
         {
-            foreach (var agent in Engine.ActiveComponents<NavMeshAgent>().Where(a => a.enabled))
+            var agents = Engine.ActiveComponents<NavMeshAgent>().Where(a => a.enabled).ToList();
+            foreach (var agent in agents)
             {
                 Vector3 position = agent.transform.position;
                 if (agent._hasPath)
                 {
                     Vector2 toGoal = agent._destination - position;
                     float step = agent.speed * dt;
-                    position = toGoal.magnitude <= step ? new Vector3(agent._destination.x, agent._destination.y, position.z) : position + (Vector3)(toGoal.normalized * step);
+                    Vector3 next = toGoal.magnitude <= step ? new Vector3(agent._destination.x, agent._destination.y, position.z) : position + (Vector3)(toGoal.normalized * step);
+                    if (!agents.Any(o => o != agent && Closer(next, position, o.transform.position)))
+                    {
+                        position = next;
+                    }
                 }
                 agent.transform.position = NavMesh.Clamp(position);
             }
         }
+
+        static bool Closer(Vector2 next, Vector2 now, Vector2 other) =>
+            Vector2.Distance(next, other) < Gap && Vector2.Distance(next, other) < Vector2.Distance(now, other);
     }
 }
 
