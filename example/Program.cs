@@ -153,6 +153,12 @@ public static class Program
         Console.WriteLine($"buildings {buildings.Length}: " + string.Join(", ", buildings.Select(b => $"{(Vector2)b.transform.position}{(b.flag.activeSelf ? " taken" : "")}")));
         Console.WriteLine("texts: " + string.Join(", ", Object.FindObjectsOfType<TMP_Text>(false).Select(t => $"{t.name} \"{t.text}\"")));
         Console.WriteLine("on screen: " + string.Join(", ", Object.FindObjectsOfType<Button>(false).Select(b => b.name)));
+        var music = Object.FindObjectOfType<MusicManager>()?.GetComponent<AudioSource>();
+        var post = Object.FindObjectOfType<PostSettings>();
+        var bar = Object.FindObjectOfType<King>() ? Object.FindObjectOfType<BossHealthBar>()?.GetComponent<Slider>() : null;
+        Console.WriteLine($"listener volume {AudioListener.volume:0.##}" + (music ? $" | music pitch {music.pitch:0.##}, volume {music.volume:0.##}" : "") +
+                          (post ? $" | lens {(post.post.activeSelf ? "on" : "off")}, scanlines {(post.scanlines.enabled ? "on" : "off")}" : "") +
+                          (bar ? $" | boss bar {bar.value:0}/{bar.maxValue:0}" : ""));
         Console.WriteLine($"prefs: Volume {PlayerPrefs.GetFloat("Volume")}, Scan {PlayerPrefs.GetInt("Scan")}, Lens {PlayerPrefs.GetInt("Lens")}, Tutorial {PlayerPrefs.GetInt("Tutorial")}");
     }
 }

@@ -57,15 +57,15 @@ public class FoeTests
     public void BomberClosesInIgnitesAndItsExplosionHurtsThePlayerAndFoes()
     {
         Hub();
-        var other = Spawn(World.rangedFoe, 0, 1).GetComponent<Enemy>();
         var bomber = Spawn(World.bomber, 5, 0).GetComponent<Enemy>();
-        Run(1.2f);
+        Run(1.5f);
+        var other = Spawn(World.rangedFoe, 0, 1).GetComponent<Enemy>();
         Assert.Equal("BomberExplodeState", State(bomber));
         Assert.Contains("trigger Ignite on Sprite", Engine.Log);
         Run(1f);
         Assert.False(bomber);
         Assert.False(other);
-        Assert.Equal(8, GameManager.Hp);
+        Assert.Equal(14, GameManager.Hp);
         Assert.True(GameManager.Shields < 3);
         Assert.NotEmpty(All<Coin>());
     }
@@ -77,7 +77,7 @@ public class FoeTests
         var foe = Spawn(World.closeFoe, 6, 0).GetComponent<Enemy>();
         Assert.Contains(foe, GameManager.Instance.enemyPool);
         foe.Hit(10, Vector3.zero);
-        Assert.Equal(20f, foe.currentHP);
+        Assert.Equal(5f, foe.currentHP);
         Assert.Equal(100f, foe.spriteMat.GetColor("_Tint").r);
         Engine.Step();
         Assert.True(foe.materialColor.a < 100f);
@@ -92,6 +92,10 @@ public class FoeTests
     public void SpawnersAddFoesWhileThePoolIsUnderTheLevelsMaximum()
     {
         Level(1, quiet: false);
+        foreach (var tower in All<Building>())
+        {
+            Object.Destroy(tower.gameObject);
+        }
         Run(8f);
         var pool = GameManager.Instance.enemyPool;
         Assert.Equal(GameManager.CurrentLevel.maxEnemies, pool.Count);
@@ -112,6 +116,15 @@ public class FoeTests
         Run(3f);
         Assert.True(king.transform.position.y < startY);
         Assert.Contains(Engine.Log, l => l == "trigger Attack1 on Sprite" || l == "trigger Attack2 on Sprite");
+        foreach (var minion in All<CloseRangeEnemy>())
+        {
+            Object.Destroy(minion.gameObject);
+        }
+        Engine.Step();
+        int health = GameManager.Hp + GameManager.Shields;
+        king.ChangeState(new KingAttack2());
+        Run(1f);
+        Assert.True(GameManager.Hp + GameManager.Shields < health);
         int before = All<CloseRangeEnemy>().Length;
         king.SpawnEnemies();
         Engine.Step();

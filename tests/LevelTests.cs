@@ -24,7 +24,8 @@ public class LevelTests
         Assert.InRange(timer.value, 2f, 3f);
         Assert.NotNull(Find<Poklop>());
         Assert.Null(Find<LevelSwitch>());
-        Run(18f);
+        Teleport(4, 0);
+        Run(13f);
         Assert.NotNull(Find<LevelSwitch>());
         Assert.Null(Find<Poklop>());
         Assert.Empty(All<Spawner>());

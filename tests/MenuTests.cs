@@ -76,7 +76,7 @@ public class MenuTests
         Input.SetAxes(0, 0);
         Run(0.5f);
         Assert.Contains("sound player-hit", Engine.Log);
-        Assert.Equal(8, GameManager.Hp);
+        Assert.Equal(14, GameManager.Hp);
         Assert.True(GameManager.Coins > 0);
 
         Hub();

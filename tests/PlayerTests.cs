@@ -68,7 +68,7 @@ public class PlayerTests
         Assert.Equal(15f, bolt.dmg, 0);
         Assert.Equal(bolt.chargedValue, bolt.speed);
         Run(0.6f);
-        Assert.Equal(15f, foe.currentHP, 0);
+        Assert.False(foe);
         Assert.False(bolt);
     }
 
@@ -105,7 +105,7 @@ public class PlayerTests
         Run(0.6f);
         Assert.Contains("sound shield-broken", Engine.Log);
         Assert.False(shield.shieldCollider.enabled);
-        Assert.Equal(8, GameManager.Hp);
+        Assert.Equal(14, GameManager.Hp);
         Assert.Equal(3, GameManager.Shields);
         Input.Set(KeyCode.Mouse1, false);
         Run(3.2f);
@@ -117,11 +117,11 @@ public class PlayerTests
     public void FSlashesHurtsAndKnocksBackThenCoolsDown()
     {
         Hub();
-        var foe = Spawn(World.closeFoe, 1.2f, 0).GetComponent<Enemy>();
+        var foe = Spawn(World.rangedFoe, 1.2f, 0).GetComponent<Enemy>();
         Aim(5, 0);
         Press(KeyCode.F);
         Run(0.05f);
-        Assert.Equal(15f, foe.currentHP);
+        Assert.Equal(5f, foe.currentHP);
         Assert.False(Find<Melee>().crossbow.activeSelf);
         Press(KeyCode.F);
         Assert.Contains("trigger NotReady on MeleeIcon", Engine.Log);
@@ -136,18 +136,18 @@ public class PlayerTests
     {
         Hub();
         GameManager.DamagePlayer(2, Vector3.zero);
-        Assert.Equal((1, 8), (GameManager.Shields, GameManager.Hp));
+        Assert.Equal((1, 14), (GameManager.Shields, GameManager.Hp));
         Assert.Equal(1f, Find<CinemachineVirtualCamera>().GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain);
         GameManager.DamagePlayer(3, Vector3.zero);
-        Assert.Equal((0, 6), (GameManager.Shields, GameManager.Hp));
+        Assert.Equal((0, 12), (GameManager.Shields, GameManager.Hp));
         Engine.Step();
-        Assert.Equal(3, All<Image>().Count(i => i.name == "FullHeart(Clone)"));
+        Assert.Equal(6, All<Image>().Count(i => i.name == "FullHeart(Clone)"));
         Assert.Equal(1, All<Image>().Count(i => i.name == "EmptyHeart(Clone)"));
         GameManager.HealPlayer(1);
         GameManager.HealPlayer(2);
-        Assert.Equal(8, GameManager.Hp);
+        Assert.Equal(14, GameManager.Hp);
         GameManager.HealPlayer(2);
-        Assert.Equal(8, GameManager.Hp);
+        Assert.Equal(14, GameManager.Hp);
         Run(0.3f);
         Assert.Equal(0f, Find<CinemachineVirtualCamera>().GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain);
     }
@@ -192,7 +192,7 @@ public class PlayerTests
         Run(0.2f);
         Assert.Equal(3f, GameManager.Coins);
         Assert.Equal("3", GameManager.Instance.coinText.text);
-        Assert.Equal(8, GameManager.Hp);
+        Assert.Equal(14, GameManager.Hp);
         Assert.Equal(1, GameManager.Shields);
         Assert.Empty(All<Item>());
     }

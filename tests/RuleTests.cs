@@ -66,7 +66,7 @@ public class RuleTests
         bolt.piercing = true;
         bolt.maxHitAmount = 1;
         Run(0.5f);
-        Assert.Equal(new[] { 25f, 25f, 30f }, foes.Select(f => f.currentHP).ToArray());
+        Assert.Equal(new[] { 10f, 10f, 15f }, foes.Select(f => f.currentHP).ToArray());
         Assert.False(bolt);
 
         var plain = Object.Instantiate(World.bolt, new Vector3(-6, 2), Quaternion.identity).GetComponent<Projectile>();
@@ -74,7 +74,7 @@ public class RuleTests
         plain.timer = 5;
         plain.dmg = 5;
         Run(0.5f);
-        Assert.Equal(new[] { 20f, 25f, 30f }, foes.Select(f => f.currentHP).ToArray());
+        Assert.Equal(new[] { 5f, 10f, 15f }, foes.Select(f => f.currentHP).ToArray());
         Assert.False(plain);
     }
 

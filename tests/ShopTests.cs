@@ -21,7 +21,7 @@ public class ShopTests
         GameManager.Coins = 40;
         var checks = new (float x, int price, Func<bool> bought)[]
         {
-            (-9, 5, () => GameManager.MaxHp == 10),
+            (-9, 5, () => GameManager.MaxHp == 16),
             (-6.5f, 3, () => Math.Abs(GameManager.DashCooldown - 0.8f) < 1e-4),
             (-4, 3, () => Math.Abs(GameManager.MeleeCooldown - 0.5f) < 1e-4),
             (-1.5f, 3, () => Math.Abs(GameManager.ShieldCooldown - 2.5f) < 1e-4),
@@ -46,7 +46,7 @@ public class ShopTests
         Hub();
         GameManager.Coins = 4;
         BuyAt(-9, 5);
-        Assert.Equal(8, GameManager.MaxHp);
+        Assert.Equal(14, GameManager.MaxHp);
         Assert.Equal(4, GameManager.Coins);
         Assert.Equal(8, All<IInteractable>().Count(i => !(i is Building)));
         GameManager.Coins = 10;
@@ -87,9 +87,9 @@ public class ShopTests
         Hub();
         Teleport(8, -5);
         var foe = Spawn(World.closeFoe, 8, 1).GetComponent<Enemy>();
-        Run(2f);
+        Run(1.2f);
         Assert.Contains("sound tower-shot", Engine.Log);
         Assert.Equal(foe, Find<NearestEnemy>().closestEnemy);
-        Assert.True(foe.currentHP < 30);
+        Assert.True(foe.currentHP < 15);
     }
 }
