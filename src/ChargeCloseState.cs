@@ -41,7 +41,10 @@ class ChargeCloseState : EnemyState
         enemy._audioSource.PlayOneShot(enemy.chargedClip, 0.5f);
 
         yield return new WaitForSeconds(0.5f);
-        _blockedCharge = false;
+        // A block in the wind-up has already switched to the stun, so the dash is skipped.
+        if(_blockedCharge){
+            yield break;
+        }
         // Points from player to enemy; OnUpdate subtracts it, which moves the enemy toward the
         // player.
         directionToPlayer = ((enemy.transform.position - enemy.player.position).normalized);
@@ -57,7 +60,7 @@ class ChargeCloseState : EnemyState
         _charge = false;
         enemy.GetComponent<TrailRenderer>().emitting = false;
         _pointAtPlayer.lockPoint = false;
-        // On this path Blocked stays subscribed to this instance.
+        _weapon.Blocked -= BlockedCharge;
         enemy.ChangeState(NextState());
     }
 
@@ -80,8 +83,8 @@ class ChargeCloseState : EnemyState
         _pointAtPlayer.attack = false;
         ResetPointAtPlayer();
         // Called for its side effects, resetting the path and attack flag; the returned idle state
-        // is replaced by the stun below.
-        enemy.ChangeState(NextState());
+        // is not entered, so its wait cannot cut the stun below short.
+        NextState();
         _weapon.Blocked -= BlockedCharge;
         enemy.nav.ResetPath();
         enemy.ChangeState(new StunCloseState());

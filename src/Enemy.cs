@@ -80,9 +80,9 @@ public abstract class Enemy : MonoBehaviour
     public virtual void Kill()
     {
         GameManager.Instance.RemoveEnemyFromPool(this);
-        // The range is redrawn on every loop check, so the coin count is not a single uniform draw
-        // between minCoins and maxCoins.
-        for (int i = 0; i < UnityEngine.Random.Range(minCoins,maxCoins+1); i++)
+        // One uniform draw between minCoins and maxCoins, both included.
+        int coins = UnityEngine.Random.Range(minCoins,maxCoins+1);
+        for (int i = 0; i < coins; i++)
             {
                 Instantiate(coin, transform.position, Unity.Mathematics.quaternion.identity);
             }

@@ -179,11 +179,11 @@ public class GameManager : MonoBehaviour
             Instance = this;
         }
 
-        // A second instance destroys its own GameObject, but the rest of Awake still runs and
-        // reassigns CurrentLevel.
+        // A second instance destroys its own GameObject and leaves CurrentLevel as it is.
         if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         CurrentLevel = levels[0];
@@ -402,8 +402,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing at or above MaxHp. One below MaxHp, the heal is cut to 1 so it lands exactly on
-    /// MaxHp, but larger heals further below can still overshoot.
+    /// Does nothing at or above MaxHp. A heal that would pass MaxHp is cut so it lands exactly on
+    /// MaxHp.
     /// </summary>
     public static void HealPlayer(int heal)
     {
@@ -411,9 +411,9 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
-        if (Hp + 1 >= MaxHp)
+        if (Hp + heal >= MaxHp)
         {
-            heal = 1;
+            heal = MaxHp - Hp;
         }
         Hp += heal;
         PlayerHealth.OnHealed();
@@ -430,14 +430,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Reduces only while the cooldown is above 0.1, so one large decrement can still push it below
-    /// 0.1.
+    /// Reduces only while the cooldown is above 0.1, and never below 0.1.
     /// </summary>
     public static void ChangeMeleeCooldown(float valueToDecrement)
     {
         if (MeleeCooldown > 0.1f)
         {
-            MeleeCooldown -= valueToDecrement;
+            MeleeCooldown = Mathf.Max(MeleeCooldown - valueToDecrement, 0.1f);
         }
 
     }
@@ -446,7 +445,7 @@ public class GameManager : MonoBehaviour
     {
         if (ShieldCooldown > 0.1f)
         {
-            ShieldCooldown -= valueToDecrement;
+            ShieldCooldown = Mathf.Max(ShieldCooldown - valueToDecrement, 0.1f);
         }
     }
 
@@ -454,7 +453,7 @@ public class GameManager : MonoBehaviour
     {
         if (DashCooldown > 0.1f)
         {
-            DashCooldown -= valueToDecrement;
+            DashCooldown = Mathf.Max(DashCooldown - valueToDecrement, 0.1f);
         }
     }
     #endregion

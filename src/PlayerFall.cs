@@ -28,9 +28,7 @@ public class PlayerFall : MonoBehaviour
     {
         if (!transitioning)
         {
-            // Lifts the player 7 units; x keeps its world value while y is built from the local
-            // position.
-            player.position = new Vector2(player.position.x, player.localPosition.y + 7f);
+            // OnEnable has already lifted the player 7 units through FallVisuals.
             // The camera stops following so the player visibly falls into a fixed frame.
             cmvcam.m_Follow = null;
             agent.enabled = false;

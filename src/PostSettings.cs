@@ -9,8 +9,8 @@ public class PostSettings : MonoBehaviour
     public GameObject post;
     private void Start()
     {
-        // A missing Volume key reads as 0.
-        AudioListener.volume = PlayerPrefs.GetFloat("Volume");
+        // A missing Volume key reads as the first run's 0.5.
+        AudioListener.volume = PlayerPrefs.GetFloat("Volume", 0.5f);
         scanlines = GetComponent<ScanlinesEffect>();
     }
 

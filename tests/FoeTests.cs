@@ -26,18 +26,25 @@ public class FoeTests
     public void CloseFoeChargesOnARollWithinFiveAndABlockStunsIt()
     {
         Hub();
-        var foe = Spawn(World.closeFoe, 7, 0).GetComponent<Enemy>();
+        var foe = Spawn(World.closeFoe, -7, 0).GetComponent<Enemy>();
         foe.Roll();
         Assert.Equal("MoveCloseState", State(foe));
         Run(0.6f);
         foe.Roll();
         Assert.Equal("ChargeCloseState", State(foe));
         Assert.True(foe.GetComponent<TrailRenderer>().emitting);
-        foe.GetComponentInChildren<CloseRangeWeapon>().Blocked();
+        var weapon = foe.GetComponentInChildren<CloseRangeWeapon>();
+        weapon.Blocked();
         Assert.Equal("StunCloseState", State(foe));
         Assert.False(foe.GetComponent<TrailRenderer>().emitting);
-        Run(1.1f);
+        Run(0.9f);
+        Assert.Equal("StunCloseState", State(foe));
+        Run(0.2f);
         Assert.Equal("MoveCloseState", State(foe));
+        foe.Roll();
+        Run(0.9f);
+        Assert.Equal("IdleCloseState", State(foe));
+        Assert.Null(weapon.Blocked);
     }
 
     [Fact]
@@ -86,6 +93,18 @@ public class FoeTests
         Assert.False(foe);
         Assert.DoesNotContain(foe, GameManager.Instance.enemyPool);
         Assert.InRange(All<Coin>().Length, 1, 3);
+
+        int coins = All<Coin>().Length;
+        var dying = Enumerable.Range(0, 100).Select(_ => Object.Instantiate(World.closeFoe, new Vector3(6, 0), Quaternion.identity).GetComponent<Enemy>()).ToArray();
+        Engine.Step();
+        foreach (var one in dying)
+        {
+            one.minCoins = 0;
+            one.maxCoins = 9;
+            one.Kill();
+        }
+        Engine.Step();
+        Assert.InRange(All<Coin>().Length - coins, 380, 520);
     }
 
     [Fact]

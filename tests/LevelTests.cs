@@ -64,6 +64,11 @@ public class LevelTests
         Run(6f);
         Assert.All(kept, g => Assert.True(g));
         Assert.Same(manager, GameManager.Instance);
+        GameManager.ChangeLevel(3);
+        World.Add<GameManager>(new GameObject("SecondManager"), ("levels", manager.levels));
+        Engine.Step();
+        Assert.Same(manager, GameManager.Instance);
+        Assert.Same(manager.levels[2].levelEnemies, GameManager.CurrentLevel.levelEnemies);
         Assert.NotNull(Find<TextMeshProUGUI>());
         GameManager.ClearDontDestroyOnLoadThings();
         Assert.Null(GameManager.Instance);

@@ -21,6 +21,7 @@ public class MenuTests
         Run(1.3f);
         Assert.True(GameManager.CanControl);
         Assert.InRange(top - Player.PlayerTrans.position.y, 6.8f, 7f);
+        Assert.Equal(Find<Tutorial>().normalPlayerSpawn.position.y, Player.PlayerTrans.position.y, 1);
         Assert.Contains("sound title", Engine.Log);
     }
 
@@ -43,6 +44,13 @@ public class MenuTests
     [Fact]
     public void SettingsAreSavedAndApplied()
     {
+        Fresh();
+        var camera = new GameObject("Camera");
+        camera.AddComponent<ScanlinesEffect>();
+        World.Add<PostSettings>(camera, ("post", new GameObject("Lens")));
+        Run(0.1f);
+        Assert.Equal(0.5f, AudioListener.volume);
+
         Menu();
         Find<Menu>().Settings();
         Run(0.1f);

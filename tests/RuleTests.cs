@@ -29,9 +29,9 @@ public class RuleTests
         Fresh();
         GameManager.DashCooldown = 0.15f;
         GameManager.ChangeDashCooldown(0.2f);
-        Assert.Equal(-0.05f, GameManager.DashCooldown, 4);
+        Assert.Equal(0.1f, GameManager.DashCooldown);
         GameManager.ChangeDashCooldown(0.2f);
-        Assert.Equal(-0.05f, GameManager.DashCooldown, 4);
+        Assert.Equal(0.1f, GameManager.DashCooldown);
         GameManager.MeleeCooldown = 0.1f;
         GameManager.ChangeMeleeCooldown(0.05f);
         Assert.Equal(0.1f, GameManager.MeleeCooldown);
@@ -47,6 +47,8 @@ public class RuleTests
         GameManager.Hp = 2;
         GameManager.HealPlayer(10);
         Assert.Equal(12, GameManager.Hp);
+        GameManager.HealPlayer(10);
+        Assert.Equal(GameManager.MaxHp, GameManager.Hp);
     }
 
     [Fact]
