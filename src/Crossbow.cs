@@ -259,7 +259,7 @@ public class Crossbow : MonoBehaviour
         crossbowOffsetValue = Mathf.Lerp(crossbowOffsetValue, 0, 0.2f);
         if (crossbowOffset.localPosition.x != 0f)
         {
-            crossbowOffset.localPosition = new Vector3(crossbowOffsetValue, 0f, 0f);
+            crossbowOffset.localPosition = new Vector3(-crossbowOffsetValue, 0f, 0f);
         }
     }
 
@@ -292,9 +292,13 @@ public class Crossbow : MonoBehaviour
             if (!canShoot)
             {
                 automaticTime += Time.deltaTime;
-                // The automatic weapon steps through stages 0..3 while it reloads; stage 4 is set
-                // again by OnEnable or a weapon change.
+                // The automatic weapon steps through stages 0..3 while it reloads, and shows stage
+                // 4 when it is ready.
                 currentStage = (int)Remap(automaticTime, 0, cooldown, 0, 3);
+            }
+            else
+            {
+                currentStage = 4;
             }
         }
         weaponSpriteRenderer.sprite = stagesOfChargeSprites[currentStage];

@@ -33,11 +33,11 @@ public class Menu : MonoBehaviour
 
     void Update()
     {
-        // Escape only closes settings while they are open. b_settings is left true, so later
-        // presses fire the trigger again until Back is called.
+        // Escape only closes settings while they are open.
         if (b_settings && Input.GetKeyDown(KeyCode.Escape))
         {
             animator.SetTrigger("HideSettings");
+            b_settings = false;
         }
     }
 

@@ -70,13 +70,12 @@ public class Projectile : MonoBehaviour
 
     void ProjectileTimer()
     {
-        // Once timer goes below zero, this branch runs every frame and starts another
-        // ResetVelocity each time until the component is destroyed.
+        // Once timer goes below zero, ResetVelocity is started a single time.
         if (timer >= 0)
         {
             timer -= Time.deltaTime;
         }
-        else
+        else if (!timerZero)
         {
             timerZero = true;
             StartCoroutine(ResetVelocity());
