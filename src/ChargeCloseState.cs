@@ -47,7 +47,7 @@ class ChargeCloseState : EnemyState
         }
         // Points from player to enemy; OnUpdate subtracts it, which moves the enemy toward the
         // player.
-        directionToPlayer = ((enemy.transform.position - enemy.player.position).normalized);
+        directionToPlayer = (enemy.transform.position - enemy.player.position).normalized;
         _charge = true;
         enemy._audioSource.PlayOneShot(enemy.dashClip, 0.5f);
         

@@ -87,7 +87,7 @@ public abstract class Enemy : MonoBehaviour
                 Instantiate(coin, transform.position, Unity.Mathematics.quaternion.identity);
             }
         GameObject g = Instantiate(deathAudioPrefab, gameObject.transform.position, Unity.Mathematics.quaternion.identity);
-        Destroy(g.gameObject,0.5f);
+        Destroy(g,0.5f);
         // Destroy takes effect at the end of the frame, so the particle spawn below still reads a
         // valid position.
         Destroy(gameObject);

@@ -37,7 +37,7 @@ public class EnemyProjectile : MonoBehaviour
         if (lifetime <= 0f)
         {
             GameObject g = Instantiate(magicSplatter, gameObject.transform.position, Quaternion.identity);
-            Destroy(g.gameObject, 0.5f);
+            Destroy(g, 0.5f);
             Destroy(gameObject);
         }
     }
@@ -47,7 +47,7 @@ public class EnemyProjectile : MonoBehaviour
         _rb.AddForce(_direction * speed, ForceMode2D.Force);
         // The homing term is twice the initial term, so the shot curves toward the player's
         // current position.
-        _rb.AddForce(((_playerTransform.position - transform.position).normalized * (speed*2f)), ForceMode2D.Force);
+        _rb.AddForce((_playerTransform.position - transform.position).normalized * (speed*2f), ForceMode2D.Force);
         // LookRotation of a zero velocity logs a warning and gives identity, as on the first
         // physics step.
         _rb.MoveRotation(Quaternion.LookRotation(_rb.velocity));
@@ -66,7 +66,7 @@ public class EnemyProjectile : MonoBehaviour
         if (!other.CompareTag("Enemy"))
         {
             GameObject g = Instantiate(magicSplatter, gameObject.transform.position, Quaternion.identity);
-            Destroy(g.gameObject, 0.5f);
+            Destroy(g, 0.5f);
             Destroy(gameObject);
         }
     }

@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour
 
     public SpawnBuildings spawnBuildings;
 
-    #region Pubilc fields
+    #region Public fields
 
     public TMP_Text coinText;
 
@@ -332,7 +332,7 @@ public class GameManager : MonoBehaviour
         {
             // The manager is skipped in the loop and destroyed further down, after its
             // takenBuildings have been read.
-            if ((obj != Instance.gameObject))
+            if (obj != Instance.gameObject)
             {
                 Destroy(obj);
             }

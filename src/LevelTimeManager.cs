@@ -61,7 +61,7 @@ public class LevelTimeManager : MonoBehaviour
         levelTimeSlider.GetComponent<RectTransform>().anchoredPosition = new Vector3(rectTransformPosition.x, 910 - 363.45f*currentLevel);
 
         // Indexed by Level directly here, while OnLevelChange uses Level − 1.
-        levelTime = (float)GameManager.Instance.levels[(GameManager.Level)].levelTime;
+        levelTime = (float)GameManager.Instance.levels[GameManager.Level].levelTime;
         SceneLoadManager.OnLoaded += OnLevelChange;
     }
 
@@ -97,7 +97,7 @@ public class LevelTimeManager : MonoBehaviour
         rectTransformPosition = levelTimeSlider.GetComponent<RectTransform>().anchoredPosition;
         levelTimeSlider.GetComponent<RectTransform>().anchoredPosition = new Vector3(rectTransformPosition.x, 910 - 363.45f*(GameManager.Level-1));
 
-        levelTime = (float)GameManager.Instance.levels[(GameManager.Level-1)].levelTime;
+        levelTime = (float)GameManager.Instance.levels[GameManager.Level-1].levelTime;
     }
 
     // Update is called once per frame

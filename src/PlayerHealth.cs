@@ -71,25 +71,23 @@ public class PlayerHealth : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        int _filledHearts;
-
-        _filledHearts = 0;
+        int filledHearts = 0;
 
         // Two hp make one heart: Hp 5 gives 2 full and 1 half heart.
         for (int i = 0; i < GameManager.Hp / 2; i++)
         {
             Instantiate(fullHeartPrefab, list);
-            _filledHearts++;
+            filledHearts++;
         }
 
         for (int i = 0; i < GameManager.Hp % 2; i++)
         {
             Instantiate(halfHeartPrefab, list);
-            _filledHearts++;
+            filledHearts++;
         }
         
         // With MaxHp 6 and Hp 3, one full and one half are filled, leaving one empty heart.
-        for (int i = _filledHearts; i < GameManager.MaxHp / 2; i++)
+        for (int i = filledHearts; i < GameManager.MaxHp / 2; i++)
         {
             Instantiate(emptyHeartPrefab, list);
         }
@@ -143,8 +141,7 @@ public class PlayerHealth : MonoBehaviour
             OnDie?.Invoke();
             Instantiate(gameOverScreenPrefab);
             
-            var transform1 = gameObject.transform;
-            Destroy(Instantiate(bloodSplatter, transform1.position, Quaternion.identity).gameObject, .5f);
+            Destroy(Instantiate(bloodSplatter, transform.position, Quaternion.identity), .5f);
             DeathEvent?.Invoke();
             // Destroying the parent removes this component as well.
             Destroy(playerParent);

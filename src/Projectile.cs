@@ -92,7 +92,7 @@ public class Projectile : MonoBehaviour
         rb.velocity = Vector2.zero;
         
         _spriteRenderer.sprite = lodged;
-        Destroy(Instantiate(particlesGround, gameObject.transform.position, Quaternion.identity).gameObject, .5f);
+        Destroy(Instantiate(particlesGround, gameObject.transform.position, Quaternion.identity), .5f);
         GameManager.Instance.decals.Add(gameObject);
         Destroy(rb);
         Destroy(GetComponent<Collider2D>());
@@ -124,7 +124,7 @@ public class Projectile : MonoBehaviour
             stopRotating = true;
             rb.velocity = Vector2.zero;
             _spriteRenderer.sprite = lodged;
-            Destroy(Instantiate(particlesGround, gameObject.transform.position, Quaternion.identity).gameObject, .5f);
+            Destroy(Instantiate(particlesGround, gameObject.transform.position, Quaternion.identity), .5f);
             GameManager.Instance.decals.Add(gameObject);
             Destroy(rb);
             Destroy(GetComponent<Collider2D>());

@@ -64,8 +64,7 @@ public class Spawner : MonoBehaviour
             
             Vector2 pos = new Vector2(transform.position.x + areaOffset.x + x, transform.position.y + areaOffset.y + y);
             
-            var tempLevel = GameManager.Instance.levels[0];
-            var enemy = Instantiate(GameManager.GetRandomLevelSpawn(GameManager.CurrentLevel.levelEnemies).prefab, pos, Quaternion.identity);
+            Instantiate(GameManager.GetRandomLevelSpawn(GameManager.CurrentLevel.levelEnemies).prefab, pos, Quaternion.identity);
         }
     }
 
