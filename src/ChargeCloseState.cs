@@ -11,7 +11,7 @@ class ChargeCloseState : EnemyState
 
     PointAtPlayer _pointAtPlayer;
 
-    Vector3 directionToPlayer;
+    Vector3 directionFromPlayer;
 
     CloseRangeWeapon _weapon;
 
@@ -47,7 +47,7 @@ class ChargeCloseState : EnemyState
         }
         // Points from player to enemy; OnUpdate subtracts it, which moves the enemy toward the
         // player.
-        directionToPlayer = (enemy.transform.position - enemy.player.position).normalized;
+        directionFromPlayer = (enemy.transform.position - enemy.player.position).normalized;
         _charge = true;
         enemy._audioSource.PlayOneShot(enemy.dashClip, 0.5f);
         
@@ -96,10 +96,10 @@ class ChargeCloseState : EnemyState
             Debug.Log("blocked Charge");
         }
 
-        // Runs in every state frame, including the 0.5 second wind-up when directionToPlayer is
+        // Runs in every state frame, including the 0.5 second wind-up when directionFromPlayer is
         // still zero, so movement starts with the dash; speed is 15 units per second, not
         // _chargeSpeed.
-        Vector2 newPos = enemy.transform.position - (directionToPlayer * 15f * Time.deltaTime);
+        Vector2 newPos = enemy.transform.position - (directionFromPlayer * 15f * Time.deltaTime);
         enemy.transform.position = newPos;
     }
 

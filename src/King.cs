@@ -29,8 +29,8 @@ public class King : Enemy
             float angle = i * Mathf.PI * 2f / totalEnemies;
             float xPos = Mathf.Cos(angle) * radius;
             float yPos = Mathf.Sin(angle) * radius;
-            Vector3 dir = new Vector3(xPos,yPos,0f)+transform.position;
-            Instantiate(objectToSpawn, dir, Quaternion.identity);
+            Vector3 spawnPos = new Vector3(xPos,yPos,0f)+transform.position;
+            Instantiate(objectToSpawn, spawnPos, Quaternion.identity);
         }
     }
 

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 public class LevelSwitch : MonoBehaviour
 {
     public GameObject blackInPrefab;
-    private Coroutine _runnningRoutine;
+    private Coroutine _runningRoutine;
 
     /// <summary>
     /// The trigger collider is disabled on the first player contact, and the running-routine check
@@ -24,14 +24,14 @@ public class LevelSwitch : MonoBehaviour
                 holeCollider.enabled = false;
             }
 
-            if (_runnningRoutine != null)
+            if (_runningRoutine != null)
             {
                 Debug.Log("Routine already running, exiting");
                 return;
             }
             Debug.Log("Instantiating blackInPrefab");
             Instantiate(blackInPrefab);
-            _runnningRoutine = StartCoroutine(SwitchLevel());
+            _runningRoutine = StartCoroutine(SwitchLevel());
             Debug.Log("level switch called");
         }
     }
@@ -59,6 +59,6 @@ public class LevelSwitch : MonoBehaviour
             Time.fixedDeltaTime = Time.timeScale * 0.02f;
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
         }
-        _runnningRoutine = null;
+        _runningRoutine = null;
     }
 }

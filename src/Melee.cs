@@ -69,7 +69,7 @@ public class Melee : MonoBehaviour
             return;
         
         Cooldown();
-        RotateShieldTowardsMouse();
+        RotateMeleeTowardsMouse();
         
         if (Input.GetKeyDown(KeyCode.F) && canSlash)
         {
@@ -152,7 +152,7 @@ public class Melee : MonoBehaviour
         // deactivated is not reactivated.
         shieldScript.enabled = true;
     }
-    void RotateShieldTowardsMouse()
+    void RotateMeleeTowardsMouse()
     {
         Vector3 mousePos = Input.mousePosition;
         Vector3 direction = mainCamera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, mainCamera.nearClipPlane)) - meleeRoot.transform.position;

@@ -22,7 +22,7 @@ public class Projectile : MonoBehaviour
     private bool stopRotating;
     private bool coroutineRunning;
 
-    private int rotationOffset;
+    private int spinSpeed;
     
     public GameObject particlesGround;
     
@@ -39,7 +39,7 @@ public class Projectile : MonoBehaviour
         // Gravity is off; the only downward pull is the force added while the drop coroutine runs.
         rb.gravityScale = 0;
         // Spin speed is picked between 200 and 300 degrees per second.
-        rotationOffset = Random.Range(200, 300);
+        spinSpeed = Random.Range(200, 300);
         _spriteRenderer = GetComponent<SpriteRenderer>();
     }
 
@@ -64,7 +64,7 @@ public class Projectile : MonoBehaviour
         
         if(timerZero && !stopRotating)
         {
-            transform.localEulerAngles -= new Vector3(0, 0, Time.deltaTime * rotationOffset);
+            transform.localEulerAngles -= new Vector3(0, 0, Time.deltaTime * spinSpeed);
         }
     }
 

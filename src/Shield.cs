@@ -93,11 +93,11 @@ public class Shield : MonoBehaviour
 
         // LookRotation points up along lookPos; the extra 90 degrees points the shield's right
         // side at the cursor instead.
-        Quaternion LookRotation = Quaternion.LookRotation(Vector3.forward, lookPos); 
+        Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, lookPos); 
         Quaternion rotationOffset = Quaternion.Euler(0f, 0f, 90f); 
-        LookRotation *= rotationOffset;
+        lookRotation *= rotationOffset;
         
-        shield.transform.rotation = LookRotation;
+        shield.transform.rotation = lookRotation;
 
         // Flips the visual on x when the cursor is left of the shield so it is not drawn upside
         // down.

@@ -15,7 +15,7 @@ public class SpawnBuildings : MonoBehaviour
 {
     [SerializeField] private Vector2 spawnArea;
     public List<Building> spawnedBuildings;
-    private int _spawnBuildings;
+    private int _buildingsToSpawn;
     [Range(0f, 1f)] public float chanceToPart;
     public float buildingRadius;
     public static Action SpawnedBuildings;
@@ -31,8 +31,8 @@ public class SpawnBuildings : MonoBehaviour
         isCompleted = false;
             
         // Zero buildings completes at once; a negative count also skips the loop below.
-        _spawnBuildings = count;
-        if (_spawnBuildings == 0)
+        _buildingsToSpawn = count;
+        if (_buildingsToSpawn == 0)
         {
             isCompleted = true;
             return;
@@ -43,13 +43,13 @@ public class SpawnBuildings : MonoBehaviour
         // always has a building to pick from, and it uses up one of the requested count.
         if (spawnedBuildings.Count == 0)
         {
-            _spawnBuildings--;
+            _buildingsToSpawn--;
             spawnedBuildings.Add(Instantiate(GameManager.GetRandomLevelSpawn(GameManager.CurrentLevel.levelBuildings).prefab, new Vector3(6.16f, -3.17f), Quaternion.identity).GetComponent<Building>());
         }
 
         int spawnedCount = 0;
 
-        for (int i = 0; i < _spawnBuildings; i++)
+        for (int i = 0; i < _buildingsToSpawn; i++)
         {
             Vector2 pos = Vector2.zero;
             // A roll under chanceToPart picks a fresh point anywhere in the area; otherwise the
@@ -67,10 +67,10 @@ public class SpawnBuildings : MonoBehaviour
             }
 
             bool canSpawn = false;
-            int ms = 0;
+            int attempts = 0;
             // Up to 500 rerolls per building; if all fail, this building is skipped, so fewer than
             // count may be placed.
-            while (!canSpawn && ms < 500)
+            while (!canSpawn && attempts < 500)
             {
                 canSpawn = true;
                 // Check distance between new building and all spawned buildings
@@ -105,7 +105,7 @@ public class SpawnBuildings : MonoBehaviour
                         pos = GetRandomPosInRangeOnNavMesh(prevBuildingPos, 5f);
                     }
 
-                    ms++;
+                    attempts++;
                 }
             }
 
@@ -120,7 +120,7 @@ public class SpawnBuildings : MonoBehaviour
             }
             else
             {
-                Debug.LogWarning($"Failed to find a valid position for a new building after {ms} attempts.");
+                Debug.LogWarning($"Failed to find a valid position for a new building after {attempts} attempts.");
             }
         }
 

@@ -26,12 +26,12 @@ public class Spawner : MonoBehaviour
     IEnumerator Spawn()
     {
         // Drops destroyed enemies from the pool before and after each spawn.
-        foreach (var i in GameManager.Instance.enemyPool.ToList())
+        foreach (var enemy in GameManager.Instance.enemyPool.ToList())
         {
             Debug.Log("removed");
-            if (i == null)
+            if (enemy == null)
             {
-                GameManager.Instance.enemyPool.Remove(i);
+                GameManager.Instance.enemyPool.Remove(enemy);
             }
         }
         // Delay is drawn between spawnRangeTime.x and spawnRangeTime.y seconds.
@@ -41,12 +41,12 @@ public class Spawner : MonoBehaviour
         {
             AddEnemy(batch);
         }
-        foreach (var i in GameManager.Instance.enemyPool.ToList())
+        foreach (var enemy in GameManager.Instance.enemyPool.ToList())
         {
             Debug.Log("removed");
-            if (i == null)
+            if (enemy == null)
             {
-                GameManager.Instance.enemyPool.Remove(i);
+                GameManager.Instance.enemyPool.Remove(enemy);
             }
         }
         // Each pass starts a new coroutine, so spawning runs until the object is disabled or
