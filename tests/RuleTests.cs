@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestWorld;
 
-/// <summary>The rules the jobs rest on: picks, caps, floors, bolts, pickups and building placement.</summary>
+/// <summary>The rules the game rests on: picks, caps, floors, bolts, pickups and building placement.</summary>
 public class RuleTests
 {
     static GameManager.LevelSpawn Weight(string name, int probability) =>
